@@ -15,12 +15,12 @@ namespace SELLEVO.WindowsMarketPlace.Tests
         public CatalogFixture()
         {
             Port = FreePort();
-            Server = new CatalogServer(Port, Path.Combine(AppContext.BaseDirectory, "catalog.xml"));
-            Server.Start();
+            _server = new CatalogServer(Port, Path.Combine(AppContext.BaseDirectory, "catalog.xml"));
+            _server.Start();
         }
 
         public int Port { get; }
-        public CatalogServer Server { get; }
+        private readonly CatalogServer _server;
 
         public static int FreePort()
         {
@@ -33,7 +33,7 @@ namespace SELLEVO.WindowsMarketPlace.Tests
 
         public void Dispose()
         {
-            Server.Dispose();
+            _server.Dispose();
         }
     }
 
