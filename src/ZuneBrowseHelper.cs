@@ -2,6 +2,7 @@
 
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -23,7 +24,7 @@ namespace SELLEVO.WindowsMarketPlace
             sbRequestUri.Append("http://catalog.zune.net/v3.2/");
             sbRequestUri.Append(_appLocale);
             sbRequestUri.Append("/apps?q=");
-            sbRequestUri.Append(_appName);
+            sbRequestUri.Append(Uri.EscapeDataString(_appName));
             sbRequestUri.Append("&clientType=WinMobile%207.0&store=zest&orderby=downloadRank");
 
             WebRequest webRequest = WebRequest.Create(sbRequestUri.ToString());
@@ -38,9 +39,10 @@ namespace SELLEVO.WindowsMarketPlace
                     };
             }
 
-            StreamReader streamReader = new StreamReader(webRequest.GetResponse().GetResponseStream());
-            strResponse = streamReader.ReadToEnd().ToString();
-            streamReader.Close();
+            using (StreamReader streamReader = new StreamReader(webRequest.GetResponse().GetResponseStream()))
+            {
+                strResponse = streamReader.ReadToEnd().ToString();
+            }
 
             XDocument xDocResponse = RemoveNamespace(XDocument.Parse(strResponse));
 
@@ -92,9 +94,10 @@ namespace SELLEVO.WindowsMarketPlace
                     };
             }
 
-            StreamReader streamReader = new StreamReader(webRequest.GetResponse().GetResponseStream());
-            strResponse = streamReader.ReadToEnd().ToString();
-            streamReader.Close();
+            using (StreamReader streamReader = new StreamReader(webRequest.GetResponse().GetResponseStream()))
+            {
+                strResponse = streamReader.ReadToEnd().ToString();
+            }
 
             XDocument xDocResponse = RemoveNamespace(XDocument.Parse(strResponse));
             XElement xRootElement = xDocResponse.Element("feed");
@@ -185,7 +188,7 @@ namespace SELLEVO.WindowsMarketPlace
             {
                 try
                 {
-                    dblValue = Convert.ToDouble(_xElement.Value.Trim());
+                    dblValue = Convert.ToDouble(_xElement.Value.Trim(), CultureInfo.InvariantCulture);
                 }
                 catch (Exception)
                 {

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
@@ -60,6 +61,19 @@ namespace SELLEVO.WindowsMarketPlace.Tests
                          _apps[0].AppImage);
 
             Assert.Empty(ZuneBrowseHelper.GetApplications("spreadsheet", "en-US"));
+
+            //-- The catalog's decimals keep their dot where the culture's separator is a comma
+            CultureInfo _culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                _apps = ZuneBrowseHelper.GetApplications("weather", "en-US");
+                Assert.Equal(new[] { 4.5, 4.3 }, _apps.Select(_app => _app.AppRating));
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = _culture;
+            }
         }
 
         [Fact]
