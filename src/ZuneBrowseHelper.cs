@@ -41,7 +41,7 @@ namespace SELLEVO.WindowsMarketPlace
 
             using (StreamReader streamReader = new StreamReader(webRequest.GetResponse().GetResponseStream()))
             {
-                strResponse = streamReader.ReadToEnd().ToString();
+                strResponse = streamReader.ReadToEnd();
             }
 
             XDocument xDocResponse = RemoveNamespace(XDocument.Parse(strResponse));
@@ -96,7 +96,7 @@ namespace SELLEVO.WindowsMarketPlace
 
             using (StreamReader streamReader = new StreamReader(webRequest.GetResponse().GetResponseStream()))
             {
-                strResponse = streamReader.ReadToEnd().ToString();
+                strResponse = streamReader.ReadToEnd();
             }
 
             XDocument xDocResponse = RemoveNamespace(XDocument.Parse(strResponse));
